@@ -5,7 +5,8 @@ using System.Linq;
 namespace UnityEngine
 {
     /// <summary>
-    /// A box of size around its object's position.
+    /// A box of size around its object's position; a box that reaches below the ground plane y = 0
+    /// counts as standing on it.
     /// </summary>
     public class Collider : Component
     {
@@ -17,7 +18,7 @@ namespace UnityEngine
         {
             var d = at - other.transform.position;
             return Math.Abs(d.x) * 2 < size.x + other.size.x
-                && Math.Abs(d.y) * 2 < size.y + other.size.y
+                && Math.Abs(Math.Max(at.y, size.y / 2) - Math.Max(other.transform.position.y, other.size.y / 2)) * 2 < size.y + other.size.y
                 && Math.Abs(d.z) * 2 < size.z + other.size.z;
         }
     }
