@@ -64,9 +64,8 @@ public class GameTests
     static void AssertControlled(string name)
     {
         Assert.Same(Get<GameCharacterController>(name), Manager.currentCharacter);
-        var cameras = Host.Objects.Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled);
-        Assert.Equal(name, Assert.Single(cameras).gameObject.name);
-        Assert.True(Get<AudioListener>(name).enabled);
+        Assert.Equal(name, Assert.Single(Host.Objects, o => o.GetComponent<Camera>()?.enabled == true).name);
+        Assert.Equal(name, Assert.Single(Host.Objects, o => o.GetComponent<AudioListener>()?.enabled == true).name);
     }
 
     int Sounds(string name) => output.ToString().Split('\n').Count(l => l.Trim() == "sound: " + name);

@@ -23,7 +23,7 @@ namespace UnityEngine
     {
         public static void Quit()
         {
-            Host.quit = true;
+            Host.HasQuit = true;
         }
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         internal static string pendingScene;
         internal static int frame;
-        internal static bool quit;
         static HashSet<KeyCode> queuedDown = new HashSet<KeyCode>(), queuedUp = new HashSet<KeyCode>();
 
         /// <summary>
@@ -27,7 +26,7 @@ namespace UnityEngine
         /// <summary>
         /// True once Application.Quit has been called.
         /// </summary>
-        public static bool HasQuit => quit;
+        public static bool HasQuit { get; internal set; }
 
         /// <summary>
         /// The builder makes the scene's objects, as the scene file would hold them.
@@ -55,14 +54,12 @@ namespace UnityEngine
             (keysUp, queuedUp) = (queuedUp, new HashSet<KeyCode>());
 
             var scripts = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-            foreach (var script in scripts.Where(s => s.isActiveAndEnabled && !s.started).ToList()) {
+            foreach (var script in scripts.Where(s => s.isActiveAndEnabled && !s.started)) {
                 script.started = true;
                 script.Send("Start");
             }
-            foreach (var script in scripts.Where(s => s.started)) {
-                if (script.isActiveAndEnabled && objects.Contains(script.gameObject)) {
-                    script.Send("Update");
-                }
+            foreach (var script in scripts.Where(s => s.started && s.isActiveAndEnabled)) {
+                script.Send("Update");
             }
             foreach (var coroutine in coroutines.ToList()) {
                 if (coroutines.Contains(coroutine) && !coroutine.routine.MoveNext()) {
