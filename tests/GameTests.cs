@@ -70,40 +70,38 @@ public class GameTests
 
     int Sounds(string name) => output.ToString().Split('\n').Count(l => l.Trim() == "sound: " + name);
 
+    /// <summary>
+    /// The click sound plays at once; what the button does follows half a second later, not before.
+    /// </summary>
+    void ClickThenHalfASecond(Action click, Func<bool> done)
+    {
+        click();
+        Assert.Equal(1, Sounds("click"));
+        Run(29);
+        Assert.False(done());
+        Run(3);
+        Assert.True(done());
+    }
+
     [Fact]
     public void NewGame_LoadsIntroHalfASecondLater()
     {
         Load("MainMenu");
-        Get<MainMenuController>("MainMenu").OnNewGame();
-        Assert.Equal(1, Sounds("click"));
-        Run(29);
-        Assert.Equal("MainMenu", Host.SceneName);
-        Run(3);
-        Assert.Equal("Intro", Host.SceneName);
+        ClickThenHalfASecond(Get<MainMenuController>("MainMenu").OnNewGame, () => Host.SceneName == "Intro");
     }
 
     [Fact]
     public void Quit_QuitsHalfASecondLater()
     {
         Load("MainMenu");
-        Get<MainMenuController>("MainMenu").OnQuit();
-        Assert.Equal(1, Sounds("click"));
-        Run(29);
-        Assert.False(Host.HasQuit);
-        Run(3);
-        Assert.True(Host.HasQuit);
+        ClickThenHalfASecond(Get<MainMenuController>("MainMenu").OnQuit, () => Host.HasQuit);
     }
 
     [Fact]
     public void Begin_LoadsLevel1HalfASecondLater()
     {
         Load("Intro");
-        Get<IntroController>("Intro").OnBegin();
-        Assert.Equal(1, Sounds("click"));
-        Run(29);
-        Assert.Equal("Intro", Host.SceneName);
-        Run(3);
-        Assert.Equal("Level1", Host.SceneName);
+        ClickThenHalfASecond(Get<IntroController>("Intro").OnBegin, () => Host.SceneName == "Level1");
     }
 
     [Fact]
