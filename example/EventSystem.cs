@@ -16,13 +16,14 @@ public class EventSystem : MonoBehaviour
     {
         while (clicks.Count > 0) {
             var method = clicks.Dequeue();
-            var targets = Host.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MonoBehaviour>())
-                .Where(s => s != null && s.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes) != null).ToList();
+            var targets = Host.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MonoBehaviour>()).Where(s => s != null)
+                .Select(s => (script: s, found: s.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, Type.EmptyTypes)))
+                .Where(t => t.found != null).ToList();
             if (targets.Count == 0) {
                 Console.WriteLine("no button calls " + method + " here");
             }
-            foreach (var script in targets) {
-                script.GetType().GetMethod(method, Type.EmptyTypes).Invoke(script, null);
+            foreach (var (script, found) in targets) {
+                found.Invoke(script, null);
             }
         }
     }

@@ -51,8 +51,9 @@ namespace UnityEngine
 
             transform.position = to;
             foreach (var trigger in others.Where(c => c.isTrigger)) {
-                if (Overlaps(trigger, to) != Overlaps(trigger, from)) {
-                    trigger.gameObject.Send(Overlaps(trigger, to) ? "OnTriggerEnter" : "OnTriggerExit", this);
+                bool inside = Overlaps(trigger, to);
+                if (inside != Overlaps(trigger, from)) {
+                    trigger.gameObject.Send(inside ? "OnTriggerEnter" : "OnTriggerExit", this);
                 }
             }
         }
