@@ -17,7 +17,7 @@ public class GameManager : MonoBehaviour
     private Vector3 playerMovementRotation;
 
     [SerializeField]
-    private float playerSpeed = 500f;
+    private float playerSpeed = 500f / 60;
 
     [InspectorReadOnly]
     public Vector3 playerVelocity;
@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour
 
             // Only the controlled piece moves; SimpleMove applies gravity itself and ignores the Y
             // component.
-            currentCharacter.characterController.SimpleMove(rotatedVelocity * Time.deltaTime);
+            currentCharacter.characterController.SimpleMove(rotatedVelocity);
         }
     }
 

@@ -125,6 +125,12 @@ public class GameTests
         Run(10);
         Assert.Equal(30 * 500f / 3600, At("Full").z, 3);
 
+        // Half a second at 30 frames a second goes as far back.
+        Host.frameTime = 1.0 / 30;
+        Hold(KeyCode.S, 15);
+        Host.frameTime = 1.0 / 60;
+        Assert.Equal(0, At("Full").z, 3);
+
         Hold(KeyCode.W, 120);
         Assert.InRange(At("Full").z, 10.6f, 10.75f);
     }

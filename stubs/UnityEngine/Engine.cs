@@ -5,9 +5,9 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime => 1f / 60;
+        public static float deltaTime => (float)Host.frameTime;
 
-        public static float time => Host.frame / 60f;
+        public static float time => (float)Host.time;
     }
 
     public enum KeyCode { W, A, S, D, T, Y, Space }

@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         internal static string pendingScene;
-        internal static int frame;
+        internal static double time;
         static HashSet<KeyCode> queuedDown = new HashSet<KeyCode>(), queuedUp = new HashSet<KeyCode>();
 
         /// <summary>
@@ -22,6 +22,11 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Objects => objects;
 
         public static string SceneName { get; private set; }
+
+        /// <summary>
+        /// The length of each frame in seconds: Time.deltaTime.
+        /// </summary>
+        public static double frameTime = 1.0 / 60;
 
         /// <summary>
         /// True once Application.Quit has been called.
@@ -45,11 +50,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs one frame of 1/60 s: Start, Update, one step of each coroutine, then a pending scene load.
+        /// Runs one frame of frameTime: Start, Update, one step of each coroutine, then a pending scene load.
         /// </summary>
         public static void Frame()
         {
-            frame++;
+            time += frameTime;
             (keysDown, queuedDown) = (queuedDown, new HashSet<KeyCode>());
             (keysUp, queuedUp) = (queuedUp, new HashSet<KeyCode>());
 
