@@ -23,6 +23,8 @@ public class GameInstructionController : MonoBehaviour
 
     private bool onPositionSet;
 
+    private bool hiding;
+
     private InstructionTriggerController sourceTrigger;
 
     private string originalButtonText;
@@ -36,9 +38,10 @@ public class GameInstructionController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Update runs only while the panel is active, so Space hides only a shown panel; Show must
-        // have set sourceTrigger first.
-        if (Input.GetKeyDown(KeyCode.Space)) {
+        // Update runs only while the panel is active, so Space hides only a shown panel, once; Show
+        // must have set sourceTrigger first.
+        if (Input.GetKeyDown(KeyCode.Space) && !hiding) {
+            hiding = true;
             AnimationHelper.Animate(Time.time, animationTime, t => {
                 transform.position = Vector3.Lerp(onPosition, onPosition + offPositionOffset, t);
             }, () => {
@@ -58,6 +61,7 @@ public class GameInstructionController : MonoBehaviour
     public void Show(InstructionTriggerController sourceTrigger)
     {
         this.sourceTrigger = sourceTrigger;
+        hiding = false;
 
         gameObject.SetActive(true);
 
