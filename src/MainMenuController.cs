@@ -31,6 +31,6 @@ public class MainMenuController : MonoBehaviour
     {
         source.PlayOneShot(buttonPressedSound);
         // Same delay before quitting; Application.Quit has no effect in the editor.
-        AnimationHelper.Animate(Time.time, .5f, t => { }, () => { Application.Quit(); }); ;
+        AnimationHelper.Animate(Time.time, .5f, t => { }, () => { Application.Quit(); });
     }
 }
