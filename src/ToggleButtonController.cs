@@ -56,8 +56,7 @@ public class ToggleButtonController : MonoBehaviour
             // Release plays no sound and slides back over pressTime.
             AnimationHelper.Animate(Time.time, pressTime, t => {
                 Vector3 pressedPos = originalPos + pressOffset;
-                Vector3 unpressedPos = originalPos;
-                transform.position = Vector3.Lerp(pressedPos, unpressedPos, t);
+                transform.position = Vector3.Lerp(pressedPos, originalPos, t);
             });
         }
     }
