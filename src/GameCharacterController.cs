@@ -77,10 +77,10 @@ public class GameCharacterController : MonoBehaviour
     /// </summary>
     void OnControllerColliderHit(ControllerColliderHit hit)
     {
-        var characterController = hit.collider.GetComponent<GameCharacterController>();
+        var otherCharacter = hit.collider.GetComponent<GameCharacterController>();
 
-        if (characterController != null) {
-            collideWithSelfDelegate(this, characterController);
+        if (otherCharacter != null) {
+            collideWithSelfDelegate(this, otherCharacter);
         }
 
         var pressableButton = hit.collider.GetComponent<ButtonController>();
