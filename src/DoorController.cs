@@ -41,9 +41,9 @@ public class DoorController : MonoBehaviour
     /// Raises the door each time a call leaves all entries true. A false entry only blocks opening;
     /// nothing here lowers the door.
     /// </summary>
-    public void SetActivationState(GameObject button, bool state)
+    public void SetActivationState(GameObject activator, bool state)
     {
-        activationMap[button] = state;
+        activationMap[activator] = state;
 
         if (IsReady()) {
             OnTriggered();
